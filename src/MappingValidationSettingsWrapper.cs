@@ -319,7 +319,7 @@ namespace Melmedex.SolverManager.WBWrappers
         {
             get
             {
-                if (ValidationSettings.DisplayInParent == OnOffType.Off)
+                if (ValidationSettings.DisplayInParent == Proxies.MappingInterpolator.OnOffType.Off)
                     return false;
                 else
                     return true;
