@@ -71,7 +71,7 @@ namespace Melmedex.SolverManager.WBWrappers
             unitSystemMappings.Add(WBUnitSystemType.WBMetricCGS, "DS_SOLV_CGS");
             unitSystemMappings.Add(WBUnitSystemType.WBMetricMKS, "DS_SOLV_MKS");
             unitSystemMappings.Add(WBUnitSystemType.WBMetricNMM, "DS_SOLV_NMM");
-            unitSystemMappings.Add(WBUnitSystemType.WBMetricMKSA, "DS_SOLV_NMM");
+            unitSystemMappings.Add(WBUnitSystemType.WBMetricMKSA, "DS_SOLV_MKS");
             unitSystemMappings.Add(WBUnitSystemType.WBMetricNMMA, "DS_SOLV_NMM");
             unitSystemMappings.Add(WBUnitSystemType.WBMetrictonnemJParaV, "DS_SOLV_UMKS");
             unitSystemMappings.Add(WBUnitSystemType.WBUSCUSTOMARY_LBM, "DS_SOLV_BFT");

@@ -18,6 +18,20 @@ namespace WorkbenchHost
             AnsSolutionManager manager = new AnsSolutionManager();
             PrintSolvers(manager, DSPhysicsType.DSStructuralType, DSSimulationType.DSTransientStructuralType);
             PrintSolvers(manager, DSPhysicsType.DSThermalType, DSSimulationType.DSSteadyStateThermalType);
+
+            SolverSettingsWrapper settings = (SolverSettingsWrapper)manager.get_SolverProperties("MBD", DSPhysicsType.DSStructuralType, DSSimulationType.DSTransientStructuralType);
+            settings.Units = WBUnitSystemType.WBMetricNMM;
+            IAnsProperty timeStep = null;
+            for (uint i = 1; i <= settings.Count; ++i)
+            {
+                Console.WriteLine("  {0} / {1} = {2}", settings[i].GroupName, settings[i].DisplayName, settings[i].Value);
+                if (settings[i].Name == "TimeStep")
+                {
+                    timeStep = settings[i];
+                }
+            }
+            timeStep.Value = "0.002";
+            Console.WriteLine("{0} set from \"0.002\": {1}", timeStep.DisplayName, timeStep.Value);
         }
 
         private static void PrintSolvers(AnsSolutionManager manager, DSPhysicsType physics, DSSimulationType analysis)
