@@ -143,7 +143,11 @@ namespace Melmedex.SolverManager.Proxies.MBD
 
         public override object GetProperty(string name)
         {
-            return name == "StepEndTime" ? stepEndTimes[CurrentStepNumber - 1] : base.GetProperty(name);
+            if (name == "StepEndTime")
+            {
+                return CurrentStepNumber <= stepEndTimes.Count ? stepEndTimes[CurrentStepNumber - 1] : null;
+            }
+            return base.GetProperty(name);
         }
 
         /// <summary>
@@ -176,17 +180,25 @@ namespace Melmedex.SolverManager.Proxies.MBD
         {
             if (name == "StepEndTime")
             {
-                stepEndTimes[CurrentStepNumber - 1] = (Quantity)value;
+                if (CurrentStepNumber <= stepEndTimes.Count)
+                {
+                    stepEndTimes[CurrentStepNumber - 1] = (Quantity)value;
+                }
                 return;
             }
             base.StoreProperty(name, value);
             if (name == "NumberOfSteps")
             {
-                // Steps added at the end each end a second after the step before.
+                // Steps added at the end each end a second after the step before; the current step
+                // stays within the steps left.
                 int count = value == null ? 0 : (int)value;
                 while (stepEndTimes.Count > count && stepEndTimes.Count > 0)
                 {
                     stepEndTimes.RemoveAt(stepEndTimes.Count - 1);
+                    if (stepEndTimes.Count > 0 && CurrentStepNumber > stepEndTimes.Count)
+                    {
+                        base.StoreProperty("CurrentStepNumber", stepEndTimes.Count);
+                    }
                 }
                 while (stepEndTimes.Count < count)
                 {

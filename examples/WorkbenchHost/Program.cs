@@ -32,6 +32,17 @@ namespace WorkbenchHost
             }
             timeStep.Value = "0.002";
             Console.WriteLine("{0} set from \"0.002\": {1}", timeStep.DisplayName, timeStep.Value);
+
+            string input = Path.Combine(Path.GetTempPath(), "WorkbenchHost.dat");
+            File.WriteAllText(input, settings.Save());
+            Console.WriteLine("Load {0}: {1}", input, manager.Load("MBD", input));
+            string job = manager.Run("MBD", false, "", "example");
+            Console.WriteLine("Job {0}: {1}", job, manager.GetJobStatus(job));
+            foreach (Action<string> control in new Action<string>[] { manager.InterruptJob, manager.DownloadJob, manager.CancelJob, manager.ReleaseJob })
+            {
+                control(job);
+                Console.WriteLine("  after {0}: {1}", control.Method.Name, manager.GetJobStatus(job));
+            }
         }
 
         private static void PrintSolvers(AnsSolutionManager manager, DSPhysicsType physics, DSSimulationType analysis)
