@@ -66,6 +66,7 @@ namespace Melmedex.SolverManager.WBWrappers
             #region WBUnitSystemType -> Material Unit System
             // Values repeat across keys, so each string names a solver unit system shared by
             // several workbench systems. No reverse table is built for it.
+            unitSystemMappings.Add(WBUnitSystemType.UnitSystem_Solver, "DS_SOLV_MKS");
             unitSystemMappings.Add(WBUnitSystemType.WBMetricBFT, "DS_SOLV_BFT");
             unitSystemMappings.Add(WBUnitSystemType.WBMetricBIN, "DS_SOLV_BIN");
             unitSystemMappings.Add(WBUnitSystemType.WBMetricCGS, "DS_SOLV_CGS");

@@ -5,6 +5,7 @@ using System.IO;
 
 using Melmedex.Common.Interop.AnsCoreObjects;
 using Melmedex.Common.Interop.DSObjectTypes;
+using Melmedex.Common.Interop.MappingWrapper;
 using Melmedex.Common.Interop.WBPropertyBrowsing;
 using Melmedex.Common.Interop.WBUnitTypes;
 using Melmedex.SolverManager.WBWrappers;
@@ -43,6 +44,12 @@ namespace WorkbenchHost
                 control(job);
                 Console.WriteLine("  after {0}: {1}", control.Method.Name, manager.GetJobStatus(job));
             }
+
+            MappingSettingsWrapper mapping = new MappingSettingsWrapper();
+            ((IAnsMappingSettings)mapping).Algorithm = MappingAlgorithm.BucketSurface;
+            mapping.VariableType = MappingVariableType.Temperature;
+            mapping.LegendMaximum = 350.0;
+            Console.WriteLine("Mapping by {0}: legend maximum {1} K", ((IAnsMappingSettings)mapping).Algorithm, mapping.LegendMaximum);
         }
 
         private static void PrintSolvers(AnsSolutionManager manager, DSPhysicsType physics, DSSimulationType analysis)
