@@ -134,19 +134,66 @@ namespace Melmedex.SolverManager.Proxies.MappingInterpolator
     }
 
     /// <summary>
-    /// The bounds, whose quantity follows VariableUnitQuantity, start unset: NaN, which
-    /// IsUndefined tells.
+    /// What the mapping and the validation settings share: the unit converter, the quantity of
+    /// the variable, whose unit the quantity settings with no quantity of their own take, and the
+    /// marker of an unset value, NaN.
     /// </summary>
-    public class MappingSettings : SolverSettings
+    public abstract class InterpolatorSettings : SolverSettings
     {
         private string variableUnitQuantity = "Dimensionless";
+
+        protected InterpolatorSettings()
+        {
+            UnitConvertHelper = new UnitConvertHelper();
+        }
+
+        public UnitConvertHelper UnitConvertHelper { get; private set; }
+
+        public object DSUnited
+        {
+            set { UnitConvertHelper.HostUnits = value; }
+        }
+
+        public string VariableUnitQuantity
+        {
+            get { return variableUnitQuantity; }
+            set
+            {
+                variableUnitQuantity = value;
+                string unit = CreateQuantity(0.0, value).Unit;
+                foreach (KeyValuePair<string, DataSpec> member in ((StructSpec)TypeSpec).GetMembers())
+                {
+                    QuantitySpec spec = member.Value as QuantitySpec;
+                    if (spec != null && string.IsNullOrEmpty(spec.QuantityName))
+                    {
+                        SetProperty(member.Key, new Quantity(((Quantity)GetProperty(member.Key)).Value, unit));
+                    }
+                }
+            }
+        }
+
+        public bool IsUndefined(double value)
+        {
+            return double.IsNaN(value);
+        }
+
+        /// <summary>
+        /// Bounds that follow the variable's quantity, unset to begin with.
+        /// </summary>
+        protected void DefineBound(string name, string group)
+        {
+            Define(name, group, CreateQuantity(double.NaN, variableUnitQuantity), "");
+        }
+    }
+
+    public class MappingSettings : InterpolatorSettings
+    {
         private string[] uvNamedSelections = new string[0];
         private IAnsDoubleColl dynamicAngles;
         private IAnsDoubleColl dynamicTransforms;
 
         public MappingSettings()
         {
-            UnitConvertHelper = new UnitConvertHelper();
             Define("Algorithm", "Algorithm", AlgorithmType.PointCloud);
             Define("Limit", "Algorithm", 20);
             Define("KOut", "Algorithm", kOutType.ClosesElement);
@@ -204,7 +251,7 @@ namespace Melmedex.SolverManager.Proxies.MappingInterpolator
             Define("LegendRange", "Display", OnOffType.Off);
             foreach (string name in new[] { "LegendMaximum", "LegendMinimum", "SourceMaximum", "SourceMinimum" })
             {
-                Define(name, "Display", CreateQuantity(double.NaN, variableUnitQuantity), "");
+                DefineBound(name, "Display");
             }
             Define("RigidBodyTransformationType", "RigidBodyTransformation", RigidBodyTransformationType.None);
             Define("RigidTransformSourceCoordinateSystemId", "RigidBodyTransformation", 0);
@@ -299,35 +346,11 @@ namespace Melmedex.SolverManager.Proxies.MappingInterpolator
         public int TargetFrontTop { get { return Get<int>(); } set { Set(value); } }
         public string VolumeFractionOutputFile { get { return Get<string>(); } set { Set(value); } }
 
-        public UnitConvertHelper UnitConvertHelper { get; private set; }
         public object CoordinateSystemGroup { get; set; }
         public object SourceCoordinateSystem { get; set; }
         public object TargetCoordinateSystem { get; set; }
         public IAnsBSTRColl VolumeFractionVariableNames { get; set; }
         public IAnsBSTRColl VolumeFractionAuxillaryVariableNames { get; set; }
-
-        public object DSUnited
-        {
-            set { UnitConvertHelper.HostUnits = value; }
-        }
-
-        /// <summary>
-        /// The quantity of the mapped variable; the bounds take its unit.
-        /// </summary>
-        public string VariableUnitQuantity
-        {
-            get { return variableUnitQuantity; }
-            set
-            {
-                variableUnitQuantity = value;
-                FollowQuantity(this, value);
-            }
-        }
-
-        public bool IsUndefined(double value)
-        {
-            return double.IsNaN(value);
-        }
 
         public void PutUVNamedSelections(string[] selections)
         {
@@ -350,32 +373,12 @@ namespace Melmedex.SolverManager.Proxies.MappingInterpolator
             angles = dynamicAngles;
             transforms = dynamicTransforms;
         }
-
-        /// <summary>
-        /// Gives every quantity setting whose spec names no quantity the solver unit of
-        /// quantityName, keeping its number.
-        /// </summary>
-        internal static void FollowQuantity(SolverSettings settings, string quantityName)
-        {
-            string unit = CreateQuantity(0.0, quantityName).Unit;
-            foreach (KeyValuePair<string, DataSpec> member in ((StructSpec)settings.TypeSpec).GetMembers())
-            {
-                QuantitySpec spec = member.Value as QuantitySpec;
-                if (spec != null && string.IsNullOrEmpty(spec.QuantityName))
-                {
-                    settings.SetProperty(member.Key, new Quantity(((Quantity)settings.GetProperty(member.Key)).Value, unit));
-                }
-            }
-        }
     }
 
-    public class MappingValidationSettings : SolverSettings
+    public class MappingValidationSettings : InterpolatorSettings
     {
-        private string variableUnitQuantity = "Dimensionless";
-
         public MappingValidationSettings()
         {
-            UnitConvertHelper = new UnitConvertHelper();
             Define("MapValidationType", "Validation", MappingValidationType.Absolute);
             Define("Id", "Validation", 0);
             Define("Display", "Validation", DisplayOptions.Off);
@@ -398,7 +401,7 @@ namespace Melmedex.SolverManager.Proxies.MappingInterpolator
             foreach (string name in new[] { "MaximumAbsolute", "MinimumAbsolute", "MaximumSourceValue", "MinimumSourceValue",
                 "DisplayMaximumAbsolute", "DisplayMinimumAbsolute", "DisplayMaximumSourceValue", "DisplayMinimumSourceValue" })
             {
-                Define(name, name.StartsWith("Display") ? "Display" : "Validation", CreateQuantity(double.NaN, variableUnitQuantity), "");
+                DefineBound(name, name.StartsWith("Display") ? "Display" : "Validation");
             }
         }
 
@@ -430,30 +433,6 @@ namespace Melmedex.SolverManager.Proxies.MappingInterpolator
         public Quantity DisplayMaximumSourceValue { get { return Get<Quantity>(); } }
         public Quantity DisplayMinimumSourceValue { get { return Get<Quantity>(); } }
 
-        public UnitConvertHelper UnitConvertHelper { get; private set; }
         public object ParentSettings { get; set; }
-
-        public object DSUnited
-        {
-            set { UnitConvertHelper.HostUnits = value; }
-        }
-
-        /// <summary>
-        /// The quantity of the validated variable; the bounds take its unit.
-        /// </summary>
-        public string VariableUnitQuantity
-        {
-            get { return variableUnitQuantity; }
-            set
-            {
-                variableUnitQuantity = value;
-                MappingSettings.FollowQuantity(this, value);
-            }
-        }
-
-        public bool IsUndefined(double value)
-        {
-            return double.IsNaN(value);
-        }
     }
 }
