@@ -102,9 +102,12 @@ namespace Melmedex.Core.Units
             return Row(quantityName)[column + 2];
         }
 
+        /// <summary>
+        /// An unset value, NaN, stays unset in any unit.
+        /// </summary>
         internal static double Convert(double value, string fromUnit, string toUnit, string quantityName)
         {
-            if (fromUnit == toUnit)
+            if (fromUnit == toUnit || double.IsNaN(value))
             {
                 return value;
             }

@@ -172,6 +172,26 @@ namespace Melmedex.SolverManager.Proxies.MappingInterpolator
             }
         }
 
+        /// <summary>
+        /// Adds the variable's quantity to the settings' text.
+        /// </summary>
+        public override string Save()
+        {
+            return base.Save() + "VariableUnitQuantity=" + variableUnitQuantity + "\n";
+        }
+
+        public override void Resume(string text)
+        {
+            base.Resume(text);
+            foreach (string line in text.Split('\n'))
+            {
+                if (line.StartsWith("VariableUnitQuantity="))
+                {
+                    VariableUnitQuantity = line.Substring(21);
+                }
+            }
+        }
+
         public bool IsUndefined(double value)
         {
             return double.IsNaN(value);

@@ -110,6 +110,34 @@ namespace WBWrappers.Tests
         }
 
         [Fact]
+        public void UnsetBoundsStayUnsetAcrossAConversion()
+        {
+            MappingSettingsWrapper mapping = new MappingSettingsWrapper();
+            mapping.VariableType = MappingVariableType.Temperature;
+            Assert.True(double.IsNaN(mapping.SourceMaximum));
+            MappingValidationSettingsWrapper validation = new MappingValidationSettingsWrapper();
+            validation.Units = WBUnitSystemType.WBMetricMKS;
+            validation.VariableType = MappingVariableType.Temperature;
+            Assert.True(double.IsNaN(((Quantity)SettingsTests.Property(validation, "DisplayMinimumSourceValue").Value).Value));
+        }
+
+        [Fact]
+        public void ResumedMappingSettingsKeepTheirVariableUnit()
+        {
+            MappingSettingsWrapper saved = new MappingSettingsWrapper();
+            saved.VariableType = MappingVariableType.Pressure;
+            saved.LegendMaximum = 2.5e6;
+            saved.SourceMinimum = -5e4;
+            MappingSettingsWrapper resumed = new MappingSettingsWrapper();
+            resumed.Resume(saved.Save());
+            Assert.Equal(2.5e6, resumed.LegendMaximum);
+            Assert.Equal(-5e4, resumed.SourceMinimum);
+            resumed.Units = WBUnitSystemType.WBMetricNMM;
+            Quantity legend = (Quantity)SettingsTests.Property(resumed, "LegendMaximum").Value;
+            Assert.Equal(new object[] { 2.5, "MPa" }, new object[] { Math.Round(legend.Value, 9), legend.Unit });
+        }
+
+        [Fact]
         public void SettingsTranslationsKeepOrDropUnlistedValues()
         {
             MappingSettingsWrapper wrapper = new MappingSettingsWrapper();

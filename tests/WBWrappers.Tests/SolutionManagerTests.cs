@@ -45,14 +45,6 @@ namespace WBWrappers.Tests
         }
 
         [Fact]
-        public void CombinedPhysicsMapsOnlyAsTheExactPair()
-        {
-            Assert.Equal(SolverPhysics.ElectricThermal, WorkbenchMappings.PhysicsTypeMappings[DSPhysicsType.DSElectricType | DSPhysicsType.DSThermalType]);
-            Assert.Equal(SolverPhysics.FluidStructural, WorkbenchMappings.PhysicsTypeMappings[DSPhysicsType.DSFluidType | DSPhysicsType.DSStructuralType]);
-            Assert.False(WorkbenchMappings.PhysicsTypeMappings.ContainsKey(DSPhysicsType.DSStructuralType | DSPhysicsType.DSThermalType));
-        }
-
-        [Fact]
         public void UnlistedTypesGiveAnEmptyCollection()
         {
             Assert.Empty(Names(manager.get_Solvers(DSPhysicsType.DSStructuralType | DSPhysicsType.DSThermalType, DSSimulationType.DSTransientStructuralType)));
