@@ -187,7 +187,7 @@ namespace Melmedex.SolverManager.Proxies.MappingInterpolator
             {
                 if (line.StartsWith("VariableUnitQuantity="))
                 {
-                    VariableUnitQuantity = line.Substring(21);
+                    variableUnitQuantity = line.Substring(21);
                 }
             }
         }

@@ -2,6 +2,7 @@ using System;
 
 using Melmedex.Common.Interop.AnsCoreObjects;
 using Melmedex.Common.Interop.MappingWrapper;
+using Melmedex.Common.Interop.SolutionManagerItfs;
 using Melmedex.Common.Interop.WBUnitTypes;
 using Melmedex.Core.Units;
 using Melmedex.SolverManager.Proxies.MappingInterpolator;
@@ -128,10 +129,13 @@ namespace WBWrappers.Tests
             saved.VariableType = MappingVariableType.Pressure;
             saved.LegendMaximum = 2.5e6;
             saved.SourceMinimum = -5e4;
+            ((IAnsProvideProperties)saved).SetQuantityProperty("LegendMinimum", 100, WBUnitSystemType.WBMetricBFT);
             MappingSettingsWrapper resumed = new MappingSettingsWrapper();
             resumed.Resume(saved.Save());
+            Assert.Equal(saved.Save(), resumed.Save());
             Assert.Equal(2.5e6, resumed.LegendMaximum);
             Assert.Equal(-5e4, resumed.SourceMinimum);
+            Assert.Equal(4788.0259, Math.Round(resumed.LegendMinimum, 4));
             resumed.Units = WBUnitSystemType.WBMetricNMM;
             Quantity legend = (Quantity)SettingsTests.Property(resumed, "LegendMaximum").Value;
             Assert.Equal(new object[] { 2.5, "MPa" }, new object[] { Math.Round(legend.Value, 9), legend.Unit });
