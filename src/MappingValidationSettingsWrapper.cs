@@ -137,9 +137,8 @@ namespace Melmedex.SolverManager.WBWrappers
                 if (ValidationSettings.OutputType == ValidationOutputType.Absolute)
                 {
                     // The write only happens when the existence probe returns a Quantity;
-                    // otherwise the assignment is silently dropped. Here the probe reads
-                    // MinimumAbsolute although MaximumAbsolute is written.
-                    Quantity oldValue = ValidationSettings.GetProperty("MinimumAbsolute") as Quantity;
+                    // otherwise the assignment is silently dropped.
+                    Quantity oldValue = ValidationSettings.GetProperty("MaximumAbsolute") as Quantity;
                     if (oldValue != null)
                         this.SetQuantityProperty("MaximumAbsolute", value, this.Units);
                 }

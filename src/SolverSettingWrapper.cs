@@ -271,7 +271,12 @@ namespace Melmedex.SolverManager.WBWrappers
 				{
 					string inputUnitName = null;
 
-					if (quantityName == "Angle")
+					// No unit system: the number is in the stored unit, as the getter shows it
+					if (string.IsNullOrEmpty(parent.WrappedSettings.UnitSystemName))
+					{
+						inputUnitName = currentValue.Unit;
+					}
+					else if (quantityName == "Angle")
 					{
 						// Check if angle display units are degrees
 						if (parent.AngleInDegrees)
@@ -352,24 +357,21 @@ namespace Melmedex.SolverManager.WBWrappers
 			else if (t == typeof(bool)) // bool arrives as an int
 			{
 				int i = 0;
-				// A non-integer string such as "true" leaves convertedValue null, and null is
-				// still written. Any nonzero integer becomes true.
+				// Any nonzero integer becomes true; other values, such as "true", are converted
+				// as text and throw when they are not a boolean.
 				if (int.TryParse(value.ToString(), out i))
 				{
 					convertedValue = Convert.ChangeType(i, t);
 				}
+				else
+				{
+					convertedValue = Convert.ChangeType(value, t);
+				}
 			}
 			else // other wise just set the value
 			{
-				// A failed conversion is swallowed and null is written, clearing the setting
-				// instead of raising an error.
-				try
-				{
-					convertedValue = System.Convert.ChangeType(value, t);
-				}
-				catch (Exception)
-				{
-				}
+				// A failed conversion throws, and the setting keeps its value.
+				convertedValue = System.Convert.ChangeType(value, t);
 			}
 			setting.Parent.WrappedSettings.SetProperty(setting.propertyName, convertedValue);
 		}

@@ -270,13 +270,13 @@ namespace Melmedex.SolverManager.WBWrappers
             pCaStringsOut.cElems= (uint)names.Length;
             pCaCookiesOut.cElems = (uint)ids.Length;
 
-            // Allocated with CoTaskMem and filled with BSTRs, so the receiver must free each
-            // string and both arrays with the matching COM allocators.
+            // Allocated with CoTaskMem and filled with CoTaskMem strings, so the receiver frees each
+            // string and both arrays with CoTaskMemFree.
             pCaStringsOut.pElems = System.Runtime.InteropServices.Marshal.AllocCoTaskMem(names.Length * IntPtr.Size);
             IntPtr[] bStr = new IntPtr[names.Length];
             for(int i = 0; i < names.Length; ++i)
             {
-                bStr[i] = System.Runtime.InteropServices.Marshal.StringToBSTR(names[i]);
+                bStr[i] = System.Runtime.InteropServices.Marshal.StringToCoTaskMemUni(names[i]);
             }
             System.Runtime.InteropServices.Marshal.Copy(bStr, 0, pCaStringsOut.pElems, names.Length);
 

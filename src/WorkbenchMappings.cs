@@ -90,7 +90,7 @@ namespace Melmedex.SolverManager.WBWrappers
             unitCategoryMappings.Add(String.Empty, WBUnitCategoryType.WBDimensionless);
             unitCategoryMappings.Add("Acceleration", WBUnitCategoryType.WBAcceleration);
             unitCategoryMappings.Add("Angle", WBUnitCategoryType.WBAngle);
-            unitCategoryMappings.Add("Angular Velocity", WBUnitCategoryType.WBAngularAcceleration);
+            unitCategoryMappings.Add("Angular Velocity", WBUnitCategoryType.WBAngularVelocity);
             unitCategoryMappings.Add("Area", WBUnitCategoryType.WBArea);
             unitCategoryMappings.Add("Capacitance", WBUnitCategoryType.WBCapacitance);
             unitCategoryMappings.Add("Current", WBUnitCategoryType.WBCurrent);
@@ -134,7 +134,6 @@ namespace Melmedex.SolverManager.WBWrappers
             unitCategoryMappings.Add("Rotational Damping", WBUnitCategoryType.WBRotationalDamping);
             unitCategoryMappings.Add("Rotational Stiffness", WBUnitCategoryType.WBRotationalStiffness);
             unitCategoryMappings.Add("Translational Damping", WBUnitCategoryType.WBTranslationalDamping);
-            // A value may appear under more than one name here. Only the keys need to be unique.
             unitCategoryMappings.Add("Angular Acceleration", WBUnitCategoryType.WBAngularAcceleration);
             unitCategoryMappings.Add("Seebeck Coefficient", WBUnitCategoryType.WBSeebeckCoefficient);
             unitCategoryMappings.Add("Decay Constant", WBUnitCategoryType.WBDecayConstant);
@@ -178,7 +177,7 @@ namespace Melmedex.SolverManager.WBWrappers
             variableTypeMappings.Add(MappingVariableType.Stress, SolverDataType.Stress);
             variableTypeMappings.Add(MappingVariableType.Strain, SolverDataType.Strain);
             variableTypeMappings.Add(MappingVariableType.Angle, SolverDataType.Angle);
-            variableTypeMappings.Add(MappingVariableType.Thickness, SolverDataType.Angle);
+            variableTypeMappings.Add(MappingVariableType.Thickness, SolverDataType.Length);
             // Undefined, Null and Unknown all collapse to SolverDataType.Undefined. The reverse
             // table can return only one of them for Undefined.
             variableTypeMappings.Add(MappingVariableType.Null, SolverDataType.Undefined);
@@ -189,7 +188,7 @@ namespace Melmedex.SolverManager.WBWrappers
             foreach (KeyValuePair<MappingVariableType, SolverDataType> kvp in variableTypeMappings)
             {
                 // The indexer overwrites rather than throws, because the forward values are not
-                // unique. Undefined receives three keys and Angle receives two. The key kept for a
+                // unique. Undefined receives three keys and Length receives two. The key kept for a
                 // shared value is whichever of them the enumeration visits last. Changing which
                 // duplicate comes later in the forward table can change the result, so do not rely
                 // on a particular one.

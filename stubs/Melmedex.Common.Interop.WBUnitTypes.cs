@@ -91,6 +91,7 @@ namespace Melmedex.Common.Interop.WBUnitTypes
         WBInverseLength,
         WBInverseAngle,
         WBThermalCapacitance,
-        WBNormalizedValue
+        WBNormalizedValue,
+        WBAngularVelocity
     }
 }

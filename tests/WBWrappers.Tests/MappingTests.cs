@@ -296,6 +296,10 @@ namespace WBWrappers.Tests
             validation.VariableType = MappingVariableType.Temperature;
             Assert.Equal("Temperature", settings.VariableUnitQuantity);
             Assert.Equal(MappingValidationType.None, validation.ValidationType);
+            validation.VariableType = MappingVariableType.Thickness;
+            Assert.Equal(Melmedex.SolverManager.ServerLib.SolverDataType.Length, settings.VariableType);
+            validation.VariableType = MappingVariableType.Angle;
+            Assert.Equal(MappingVariableType.Angle, validation.VariableType);
 
             MappingSettingsWrapper mapping = new MappingSettingsWrapper();
             mapping.VariableType = MappingVariableType.HeatTransferCoef;

@@ -148,11 +148,10 @@ namespace WBWrappers.Tests
             Assert.Equal(false, relative.Value);
             relative.Value = "2";
             Assert.Equal(true, relative.Value);
-            relative.Value = "true";
-            Assert.Null(relative.Value);
-            Property(settings, "Limit").Value = "many";
-            Assert.Null(settings.Settings.GetProperty("Limit"));
+            relative.Value = "false";
+            Assert.Equal(false, relative.Value);
             Property(settings, "Limit").Value = "12";
+            Assert.Throws<FormatException>(() => Property(settings, "Limit").Value = "many");
             Assert.Equal(12, settings.Settings.GetProperty("Limit"));
         }
 
@@ -163,6 +162,8 @@ namespace WBWrappers.Tests
             SolverSettingsWrapper settings = new SolverSettingsWrapper(mapping);
             IAnsProperty distance = Property(settings, "MaxOutsideDistance");
             IAnsProperty legend = Property(settings, "LegendMaximum");
+            distance.Value = "3";
+            Assert.Equal(3.0, Number(distance.Value, "m"), 9);
             settings.Units = WBUnitSystemType.WBMetricMKSA;
             distance.Value = "2";
             Assert.Equal(2.0, Number(distance.Value, "m"), 9);
@@ -198,8 +199,13 @@ namespace WBWrappers.Tests
             tagCADWORD ids;
             settings.GetPredefinedStrings(Property(settings, "UseStabilization"), out names, out ids);
             Assert.Equal(4u, names.cElems);
-            Assert.Equal("Low", Marshal.PtrToStringBSTR(Marshal.ReadIntPtr(names.pElems, 2 * IntPtr.Size)));
+            Assert.Equal("Low", Marshal.PtrToStringUni(Marshal.ReadIntPtr(names.pElems, 2 * IntPtr.Size)));
             Assert.Equal(2, Marshal.ReadInt32(ids.pElems, 2 * 4));
+            for (int i = 0; i < names.cElems; ++i)
+            {
+                Marshal.FreeCoTaskMem(Marshal.ReadIntPtr(names.pElems, i * IntPtr.Size));
+            }
+            Marshal.FreeCoTaskMem(names.pElems);
             settings.GetPredefinedStrings(settings[1], out names, out ids);
             Assert.Equal(0u, names.cElems);
             Assert.Equal(IntPtr.Zero, ids.pElems);
@@ -208,7 +214,7 @@ namespace WBWrappers.Tests
             IntPtr cookies = Marshal.AllocHGlobal(2 * IntPtr.Size);
             settings.GetPredefinedStrings(Property(settings, "AutoTimeStepping"), strings, cookies);
             Assert.Equal(2, Marshal.ReadInt32(strings));
-            Assert.Equal("Off", Marshal.PtrToStringBSTR(Marshal.ReadIntPtr(Marshal.ReadIntPtr(strings, IntPtr.Size), IntPtr.Size)));
+            Assert.Equal("Off", Marshal.PtrToStringUni(Marshal.ReadIntPtr(Marshal.ReadIntPtr(strings, IntPtr.Size), IntPtr.Size)));
             Assert.Equal(1, Marshal.ReadInt32(Marshal.ReadIntPtr(cookies, IntPtr.Size), 4));
             Marshal.FreeHGlobal(strings);
             Marshal.FreeHGlobal(cookies);
