@@ -370,8 +370,15 @@ namespace Melmedex.SolverManager.WBWrappers
 			}
 			else // other wise just set the value
 			{
-				// A failed conversion throws, and the setting keeps its value.
-				convertedValue = System.Convert.ChangeType(value, t);
+				// A failed conversion is raised, and the setting keeps its value.
+				try
+				{
+					convertedValue = System.Convert.ChangeType(value, t);
+				}
+				catch (Exception)
+				{
+					throw;
+				}
 			}
 			setting.Parent.WrappedSettings.SetProperty(setting.propertyName, convertedValue);
 		}
