@@ -308,7 +308,7 @@ namespace Melmedex.SolverManager.WBWrappers
         public int NumPoints
         {
             get { return ValidationSettings.NumPoints; }
-            set { ValidationSettings.NumPoints = (int)value; }
+            set { ValidationSettings.NumPoints = value; }
         }
 
         /// <summary>
