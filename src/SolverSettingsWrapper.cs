@@ -273,12 +273,12 @@ namespace Melmedex.SolverManager.WBWrappers
             // Allocated with CoTaskMem and filled with CoTaskMem strings, so the receiver frees each
             // string and both arrays with CoTaskMemFree.
             pCaStringsOut.pElems = System.Runtime.InteropServices.Marshal.AllocCoTaskMem(names.Length * IntPtr.Size);
-            IntPtr[] bStr = new IntPtr[names.Length];
+            IntPtr[] stringPointers = new IntPtr[names.Length];
             for(int i = 0; i < names.Length; ++i)
             {
-                bStr[i] = System.Runtime.InteropServices.Marshal.StringToCoTaskMemUni(names[i]);
+                stringPointers[i] = System.Runtime.InteropServices.Marshal.StringToCoTaskMemUni(names[i]);
             }
-            System.Runtime.InteropServices.Marshal.Copy(bStr, 0, pCaStringsOut.pElems, names.Length);
+            System.Runtime.InteropServices.Marshal.Copy(stringPointers, 0, pCaStringsOut.pElems, names.Length);
 
             // The ids are stored as 32-bit ints, one per 4-byte slot; values above int.MaxValue
             // wrap to negative.
