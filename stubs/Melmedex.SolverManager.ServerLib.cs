@@ -10,6 +10,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml;
 
+using Melmedex.Common.Interop.WBPropertyBrowsing;
 using Melmedex.Core.DataModel.DataObjects;
 using Melmedex.Core.DataSpecs;
 using Melmedex.Core.Units;
@@ -257,13 +258,14 @@ namespace Melmedex.SolverManager.ServerLib
         }
 
         /// <summary>
-        /// How the host draws the setting, numbered as its owner property types: 0 plain, 1 a
-        /// quantity, 2 a choice of predefined strings.
+        /// How the host draws the setting: plainly, as a quantity, or as a choice of predefined
+        /// strings.
         /// </summary>
-        public uint GetType(string name)
+        public WBOwnerPropertyType GetType(string name)
         {
             DataSpec spec = specs[name];
-            return spec is QuantitySpec ? 1u : spec.DataType.IsEnum ? 2u : 0u;
+            return spec is QuantitySpec ? WBOwnerPropertyType.WB_PROP_QUANTITY
+                : spec.DataType.IsEnum ? WBOwnerPropertyType.WB_PROP_PREDEFINED : WBOwnerPropertyType.WB_PROP_NONE;
         }
 
         public string GetDisplayString(string name)
